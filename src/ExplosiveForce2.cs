@@ -13,7 +13,7 @@ public class ExplosiveForce2 : MonoBehaviour {
 		
 		foreach(Rigidbody part in GetComponentsInChildren<Rigidbody>())
 		{
-			part.AddExplosionForce(force,transform.position,radius,1f);
+			part.AddExplosionForce(force,transform.position,radius,5f);
 		}
 	}
 }

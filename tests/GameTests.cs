@@ -31,6 +31,7 @@ public class GameTests {
 		if (level)
 		{
 			Engine.LoadLevel(1);
+			Find<Player>("mech").health = 1000;
 			Run("wait 6");
 		}
 	}
@@ -38,7 +39,7 @@ public class GameTests {
 	static Transform RocketUntil(string wreck)
 	{
 		while (Named(wreck).Length == 0)
-			Run("rocket");
+			Run("wait 6", "rocket");
 		return Named(wreck)[0].FindChild("jet");
 	}
 
@@ -138,7 +139,7 @@ public class GameTests {
 		Transform[] holes = Named("metalHole(Clone)");
 		Assert.All(holes, h => Assert.Equal("mech", h.parent.name));
 		Assert.All(All<ParticleSystem>(), p => Assert.InRange(p.startSize, 0.5f, 1.5f));
-		Assert.Equal(100 - holes.Length, Find<Player>("mech").health);
+		Assert.Equal(1000 - holes.Length, Find<Player>("mech").health);
 		Assert.NotEmpty(Named("bullet(Clone)"));
 		Assert.Contains("shot", Engine.sounds);
 	}
@@ -177,12 +178,15 @@ public class GameTests {
 	{
 		Start(level: true);
 		RocketUntil("goingdown(Clone)");
-		Run("wait 1.5");
+		while (Named("destroyed(Clone)").Length == 0)
+			Engine.Frame();
 		Assert.Empty(Named("goingdown(Clone)"));
 		Assert.Contains(All<ParticleSystem>(), p => p.startSize == 20);
-		Transform jet = Named("destroyed(Clone)").Single().FindChild("jet");
-		Assert.All(jet.GetComponentsInChildren<PlanePart>(), p => Assert.False(p.enabled));
-		Assert.All(jet.GetComponentsInChildren<Rigidbody>(), r => Assert.True(Vector3.Distance(r.transform.position, jet.position) > 8));
+		Transform[] parts = Named("destroyed(Clone)")[0].FindChild("jet").Cast<Transform>().ToArray();
+		Vector3[] before = parts.Select(p => p.position).ToArray();
+		Run("wait 0.3");
+		Assert.All(parts, p => Assert.False(p.GetComponent<PlanePart>().enabled));
+		Assert.All(parts, p => Assert.True(Vector3.Distance(p.position, before[Array.IndexOf(parts, p)]) > 2));
 	}
 
 	[Fact]

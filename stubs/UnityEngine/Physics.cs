@@ -105,21 +105,21 @@ public static class Physics {
 		return hitInfo.collider;
 	}
 
-	/// <summary>Bodies fall and stop on static colliders; OnCollisionEnter goes to all scripts, enabled or not.</summary>
+	/// <summary>Bodies fall and land on top of static colliders; OnCollisionEnter goes to all scripts, enabled or not.</summary>
 	internal static void Step()
 	{
 		foreach (Rigidbody b in Object.FindObjectsOfType<Rigidbody>())
 		{
 			Collider mine = b.GetComponent<Collider>();
-			Vector3 was = b.transform.position;
 			b.velocity += gravity * Time.deltaTime;
-			b.transform.position = was + b.velocity * Time.deltaTime;
+			b.transform.position += b.velocity * Time.deltaTime;
 			foreach (Collider other in Object.FindObjectsOfType<Collider>().Where(o => mine && o != mine && o.enabled && mine.Overlaps(o)))
 			{
 				if (!other.GetComponent<Rigidbody>())
 				{
-					b.transform.position = was;
-					b.velocity = Vector3.zero;
+					b.transform.position += Vector3.up * (other.max.y - mine.min.y);
+					if (b.velocity.y < 0)
+						b.velocity = Vector3.zero;
 				}
 				if (b.entered.Add(other))
 				{
