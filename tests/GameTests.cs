@@ -185,6 +185,7 @@ public class GameTests {
 		Transform[] parts = Named("destroyed(Clone)")[0].FindChild("jet").Cast<Transform>().ToArray();
 		Vector3[] before = parts.Select(p => p.position).ToArray();
 		Run("wait 0.3");
+		Assert.NotEqual(new Vector3(0, 9, 195), GameObject.Find("Cam").transform.position);
 		Assert.All(parts, p => Assert.False(p.GetComponent<PlanePart>().enabled));
 		Assert.All(parts, p => Assert.True(Vector3.Distance(p.position, before[Array.IndexOf(parts, p)]) > 2));
 	}
