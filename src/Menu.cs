@@ -292,7 +292,7 @@ public class Menu : MonoBehaviour {
 	
 	void Update () {
 		
-		if(loadingLevel)
+		if(loadingLevel && !languagesCanvas.activeSelf)
 		{
 			AudioListener.volume = Mathf.Lerp(AudioListener.volume,0f,Time.deltaTime*1.5f);
 		}

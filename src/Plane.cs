@@ -175,12 +175,12 @@ public class Plane : MonoBehaviour {
 				// rotateSpeed eases toward ±10 degrees per second of orbit. rotateAmount is the
 				// roll applied to the jet above.
 				rotateSpeed = Mathf.Lerp(rotateSpeed,10f,Time.deltaTime);				
-				rotateAmount = Mathf.Lerp(rotateSpeed,20f,Time.deltaTime);
+				rotateAmount = Mathf.Lerp(rotateAmount,20f,Time.deltaTime);
 			}
 			else
 			{
 				rotateSpeed = Mathf.Lerp(rotateSpeed,-10f,Time.deltaTime);				
-				rotateAmount = Mathf.Lerp(rotateSpeed,-20f,Time.deltaTime);
+				rotateAmount = Mathf.Lerp(rotateAmount,-20f,Time.deltaTime);
 			}
 			
 			// The orbit direction flips after z passes 215 and then drops under 210. The 5-unit
@@ -277,7 +277,7 @@ public class Plane : MonoBehaviour {
 						// The flashes are hidden again after 0.03 s.
 						StartCoroutine("FlashOff");
 	
-						GetComponent<AudioSource>().PlayOneShot(shot.clip);
+						shot.PlayOneShot(shot.clip);
 					}
 					
 					if(bulletCounter>10)

@@ -28,6 +28,7 @@ public class GameTests {
 		PlayerPrefs.path = Path.GetTempFileName();
 		Program.Load();
 		PlayerPrefs.SetInt("AudioOn", audioOn);
+		AudioListener.volume = 1;
 		if (level)
 		{
 			Engine.LoadLevel(1);
@@ -61,10 +62,11 @@ public class GameTests {
 	public void LanguagePanelBlocksOtherPressesAndSetsThePickedLanguage()
 	{
 		Start("xx");
-		Run("press Language", "press Audio");
+		Run("press Language", "wait 2", "press Audio");
 		Assert.Equal(1, PlayerPrefs.GetInt("AudioOn"));
 		Assert.Equal("\uFBFD\uFEB3\uFEAD\uFE8E\uFED3", GameObject.Find("Farsi").transform.FindChild("name").GetComponent<Text>().text);
 		Run("press Swedish");
+		Assert.Equal(1f, AudioListener.volume);
 		Assert.Equal(("Spela", "other", 77, "flag Swedish"), Play());
 		Assert.Null(GameObject.Find("LanguagesCanvas"));
 		Run("press Language", "press Arabic");
