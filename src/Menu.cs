@@ -201,7 +201,7 @@ public class Menu : MonoBehaviour {
 			
 			Text textText = (Text)texts[d,1];
 			
-			bool efg = false;
+			bool usesOtherFont = false;
 			
 			string[] usedFonts = {"en","es","it","fr","de","nl","da","no","sv","fi","et"};
 			
@@ -209,11 +209,11 @@ public class Menu : MonoBehaviour {
 			{
 				if(usedFonts[t].Equals(PlayerPrefs.GetString("language")))
 				{
-					efg=true;
+					usesOtherFont=true;
 				}
 			}
 			
-			if(efg)
+			if(usesOtherFont)
 			{
 				f = other;
 			}
@@ -316,7 +316,7 @@ public class Menu : MonoBehaviour {
 		t.color = Color.yellow;
 		
 		// The audio button also tints its tick icon.
-		if((t==audio))
+		if(t==audio)
 		{
 			audioTick.color = Color.yellow;
 		}
