@@ -143,7 +143,7 @@ public class Plane : MonoBehaviour {
 		
 		if(speed > 2)
 		{
-			transform.Translate(Vector3.forward*Time.deltaTime*(speed));
+			transform.Translate(Vector3.forward*Time.deltaTime*speed);
 			
 			// Inside twice the radius, speed equals distance minus radius. With radius 50 at
 			// distance 80, speed is 30; translation stops once speed falls to 2 or below.
@@ -305,7 +305,7 @@ public class Plane : MonoBehaviour {
 		
 		for(int d = 0 ; d < 2 ; d ++)
 		{
-			muzzleflashes[d].gameObject.SetActive(false);
+			muzzleflashes[d].SetActive(false);
 			muzzlelights[d].SetActive(false);
 		}
 	}
@@ -350,16 +350,16 @@ public class Plane : MonoBehaviour {
 						shaker.doRandomShake();
 					}
 					
-					GameObject destroyedHeli = (GameObject)Instantiate(destroyedWhole,transform.position,transform.rotation);
+					GameObject destroyedPlane = (GameObject)Instantiate(destroyedWhole,transform.position,transform.rotation);
 					
-					GameObject.Destroy(destroyedHeli,10);
+					GameObject.Destroy(destroyedPlane,10);
 				}
 				else
 				{
 					Instantiate(explosionGoingDown, transform.position, Quaternion.identity);
 					
-					GameObject destroyedHeli = (GameObject)Instantiate(goingdown,transform.position,transform.rotation);
-					destroyedHeli.GetComponent<PlaneGoingDown>().SetThrusters(thruster1.activeInHierarchy,thruster2.activeInHierarchy,thrusters.localRotation);
+					GameObject destroyedPlane = (GameObject)Instantiate(goingdown,transform.position,transform.rotation);
+					destroyedPlane.GetComponent<PlaneGoingDown>().SetThrusters(thruster1.activeInHierarchy,thruster2.activeInHierarchy,thrusters.localRotation);
 				}
 				
 

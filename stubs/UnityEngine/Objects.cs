@@ -35,7 +35,6 @@ public class GameObject : Object {
 	internal List<Component> components = new();
 	public int layer;
 	public Transform transform { get; }
-	public GameObject gameObject => this;
 	public bool activeSelf { get; private set; } = true;
 	public bool activeInHierarchy => activeSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
